@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Updater.HashZip.ZIPLib.Zip;
+using Ionic.Zip;
 using Window = System.Windows.Window;
 using Clipboard = System.Windows.Clipboard;
 using MessageBox = System.Windows.MessageBox;
@@ -20,7 +20,7 @@ using Updater.UtillsClasses;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Updater.Properties;
-using Updater.Annotations;
+using JetBrains.Annotations;
 using Updater.News;
 using Updater.Views;
 using System.Threading;
@@ -524,6 +524,11 @@ namespace Updater
 			});
 		}
 
+		private void News_Click(object sender, RoutedEventArgs e)
+		{
+			Process.Start(((NewsItemViewModel)((FrameworkElement)sender).DataContext).Link.GetLocStr);
+		}
+
 		private void ShowMessage(string header, string text, bool quest = false)
 		{
 		}
@@ -731,6 +736,7 @@ namespace Updater
 					case Languages.Rus:
 						return _updateConfig.ClassicGameStartPathRu;
 					case Languages.Eng:
+					case Languages.Lat:
 						return _updateConfig.ClassicGameStartPathEng;
 					default:
 						return System.IO.Path.Combine(SavePath, "system");
@@ -744,6 +750,7 @@ namespace Updater
 					case Languages.Rus:
 						return _updateConfig.InterludeGameStartPathRu;
 					case Languages.Eng:
+					case Languages.Lat:
 						return _updateConfig.InterludeGameStartPathEng;
 					default:
 						return System.IO.Path.Combine(SavePath, "system");
@@ -958,8 +965,8 @@ namespace Updater
 			Client.Text = "CLIENT";
 			Cancel.Content = "Cancel";
 			Cancel_Copy.Content = "Cancel";
-			TrayQC.Header = "Full check";
-			TrayFC.Header = "Quick check";
+			TrayQC.Header = "Quick check";
+			TrayFC.Header = "Full check";
 			TrayStart.Header = "Start";
 			TrayExit.Header = "Exit";
 			StartButton.Content = "START GAME";
@@ -1006,8 +1013,8 @@ namespace Updater
 			LangInfo.Lang = Languages.Lat;
 			OnPropertyChanged("Info");
 			Cancel.Content = "ATŠAUKTI";
-			TrayQC.Header = "VISAS PATIKRINIMAS";
-			TrayFC.Header = "GREITAS PATIKRINIMAS";
+			TrayQC.Header = "GREITAS PATIKRINIMAS";
+			TrayFC.Header = "VISAS PATIKRINIMAS";
 			TrayStart.Header = "PRADĖTI ŽAIDIMĄ";
 			TrayExit.Header = "IŠEITI";
 			StartButton.Content = "PRADĖTI ŽAIDIMĄ";
