@@ -51,6 +51,8 @@ namespace Updater
 		private TaskCompletionSource<int> _tcsDownloadUnpucking = new TaskCompletionSource<int>();
 		private Queue<FileModel> _downloadQueue = new Queue<FileModel>();
 		private Queue<FileModel> _unpuckingQueue = new Queue<FileModel>();
+		private HashSet<FileModel> _retriedFiles = new HashSet<FileModel>();
+		private readonly object _queueLock = new object();
 		private string _updateUrl = "http://updater.example/game";
 		public string SavePath { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
 
@@ -166,6 +168,7 @@ namespace Updater
 			Task<int> downloadUnpucking = _tcsDownloadUnpucking.Task;
 			_downloadQueue = new Queue<FileModel>(filesForUpdate);
 			_unpuckingQueue = new Queue<FileModel>();
+			_retriedFiles = new HashSet<FileModel>();
 			Task.Factory.StartNew(() => DownloadFiles(token), token);
 			downloadUnpucking.Wait(token);
 			token.ThrowIfCancellationRequested();
@@ -182,9 +185,18 @@ namespace Updater
 			downloadTimer.Start();
 
 			IsDownload = true;
-			while (_downloadQueue.Any())
+			while (true)
 			{
-				FileModel file = _downloadQueue.Dequeue();
+				FileModel file;
+				lock (_queueLock)
+				{
+					if (!_downloadQueue.Any())
+					{
+						IsDownload = false;
+						break;
+					}
+					file = _downloadQueue.Dequeue();
+				}
 				try
 				{
 					while (IsQuestion)
@@ -201,11 +213,14 @@ namespace Updater
 					Download(savePath, remotePath, file, token);
 					Info = new LocString("Cкачали " + file.Name, "Downloaded " + file.Name, "Parsisiųsti " + file.Name);
 					token.ThrowIfCancellationRequested();
-					_unpuckingQueue.Enqueue(file);
-					if (!IsUnpacking)
+					lock (_queueLock)
 					{
-						IsUnpacking = true;
-						Task.Factory.StartNew(() => UnpackingFiles(token), token);
+						_unpuckingQueue.Enqueue(file);
+						if (!IsUnpacking)
+						{
+							IsUnpacking = true;
+							Task.Factory.StartNew(() => UnpackingFiles(token), token);
+						}
 					}
 				}
 				catch (OperationCanceledException)
@@ -231,7 +246,6 @@ namespace Updater
 			downloadTimer.Stop();
 			DownloadSpeed = string.Empty;
 			downloadTimer.Dispose();
-			IsDownload = false;
 			//Сохраняем результат только если очередь драйнулась вхлам. 
 			TryFinish();
 		}
@@ -253,9 +267,18 @@ namespace Updater
 		private void UnpackingFiles(CancellationToken token)
 		{
 			IsUnpacking = true;
-			while (_unpuckingQueue.Any())
+			while (true)
 			{
-				FileModel file = _unpuckingQueue.Dequeue();
+				FileModel file;
+				lock (_queueLock)
+				{
+					if (!_unpuckingQueue.Any())
+					{
+						IsUnpacking = false;
+						break;
+					}
+					file = _unpuckingQueue.Dequeue();
+				}
 				try
 				{
 					
@@ -275,11 +298,17 @@ namespace Updater
 					}
 					else
 					{
-						_downloadQueue.Enqueue(file);
-						if (!IsDownload)
+						lock (_queueLock)
 						{
-							IsDownload = true;
-							Task.Factory.StartNew(() => DownloadFiles(token), token);
+							//Второй раз не качаем: файл с сервера не проходит проверку
+							if (!_retriedFiles.Add(file))
+								throw new InvalidDataException(file.Name);
+							_downloadQueue.Enqueue(file);
+							if (!IsDownload)
+							{
+								IsDownload = true;
+								Task.Factory.StartNew(() => DownloadFiles(token), token);
+							}
 						}
 
 						continue;
@@ -306,7 +335,6 @@ namespace Updater
 					MessageBox.Show(info.GetLocStr);
 				}
 			}
-			IsUnpacking = false;
 			//Сохраняем результат только если очередь драйнулась вхлам. 
 			TryFinish();
 		}
@@ -902,6 +930,10 @@ namespace Updater
 
 				case Languages.Eng:
 					radioButton_ENG_Checked(null, null);
+					break;
+
+				case Languages.Lat:
+					ItRadio_Checked(null, null);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();
