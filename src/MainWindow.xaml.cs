@@ -882,7 +882,7 @@ namespace Updater
 					File.Delete(fileName);
 				}
 
-				if (_updateConfig.UpdaterVersion > 1)
+				if (_updateConfig.UpdaterVersion > VERSION)
 				{
 					var notify = new NotificationWindow(_infoTitle.GetLocStr, _selfUpdateStr.GetLocStr);
 					notify.ShowDialog();
