@@ -48,9 +48,9 @@ namespace Updater
 		private readonly LocString _changeLangError = new LocString("Не удалось поменять язык", "Error while changing language", "Nepavyko pakeisti kalbos");
 		private readonly LocString _infoTitle = new LocString("Внимание", "Attention", "Dėmesio");
 		private readonly LocString _errorTitle = new LocString("Ошибка", "Error", "Klaida");
-		private TaskCompletionSource<int> _tcsDownloadUnpucking = new TaskCompletionSource<int>();
+		private TaskCompletionSource<int> _tcsDownloadUnpacking = new TaskCompletionSource<int>();
 		private Queue<FileModel> _downloadQueue = new Queue<FileModel>();
-		private Queue<FileModel> _unpuckingQueue = new Queue<FileModel>();
+		private Queue<FileModel> _unpackingQueue = new Queue<FileModel>();
 		private HashSet<FileModel> _retriedFiles = new HashSet<FileModel>();
 		private readonly object _queueLock = new object();
 		private string _updateUrl = "http://updater.example/game";
@@ -164,13 +164,13 @@ namespace Updater
 			_hasError = false;
 			MaxProgressFull = filesForUpdate.Length;
 			ProgressFull = 0;
-			_tcsDownloadUnpucking = new TaskCompletionSource<int>();
-			Task<int> downloadUnpucking = _tcsDownloadUnpucking.Task;
+			_tcsDownloadUnpacking = new TaskCompletionSource<int>();
+			Task<int> downloadUnpacking = _tcsDownloadUnpacking.Task;
 			_downloadQueue = new Queue<FileModel>(filesForUpdate);
-			_unpuckingQueue = new Queue<FileModel>();
+			_unpackingQueue = new Queue<FileModel>();
 			_retriedFiles = new HashSet<FileModel>();
 			Task.Factory.StartNew(() => DownloadFiles(token), token);
-			downloadUnpucking.Wait(token);
+			downloadUnpacking.Wait(token);
 			token.ThrowIfCancellationRequested();
 		}
 
@@ -215,7 +215,7 @@ namespace Updater
 					token.ThrowIfCancellationRequested();
 					lock (_queueLock)
 					{
-						_unpuckingQueue.Enqueue(file);
+						_unpackingQueue.Enqueue(file);
 						if (!IsUnpacking)
 						{
 							IsUnpacking = true;
@@ -225,7 +225,7 @@ namespace Updater
 				}
 				catch (OperationCanceledException)
 				{
-					_tcsDownloadUnpucking.TrySetResult(0);
+					_tcsDownloadUnpacking.TrySetResult(0);
 					IsDownload = false;
 					downloadTimer.Stop();
 					DownloadSpeed = string.Empty;
@@ -272,12 +272,12 @@ namespace Updater
 				FileModel file;
 				lock (_queueLock)
 				{
-					if (!_unpuckingQueue.Any())
+					if (!_unpackingQueue.Any())
 					{
 						IsUnpacking = false;
 						break;
 					}
-					file = _unpuckingQueue.Dequeue();
+					file = _unpackingQueue.Dequeue();
 				}
 				try
 				{
@@ -320,7 +320,7 @@ namespace Updater
 				}
 				catch (OperationCanceledException)
 				{
-					_tcsDownloadUnpucking.TrySetResult(0);
+					_tcsDownloadUnpacking.TrySetResult(0);
 					IsUnpacking = false;
 					return;
 				}
@@ -409,7 +409,7 @@ namespace Updater
 		{
 			if (!IsDownload && !IsUnpacking)
 			{
-				_tcsDownloadUnpucking.TrySetResult(1);
+				_tcsDownloadUnpacking.TrySetResult(1);
 			}
 		}
 
@@ -1109,7 +1109,7 @@ namespace Updater
 
 		#endregion
 
-		private void CreatDesctopShortCut()
+		private void CreateDesktopShortCut()
 		{
 		}
 
